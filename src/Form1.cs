@@ -109,11 +109,11 @@ namespace KeyViewer
                         // into 32768 for pressed keys and 0 for released ones.
                         if ((GetAsyncKeyState(i) & 0x8000) > 0)
                         {
-                            keys[i].BackColor = highlight;
+                            keys[i].Invoke((MethodInvoker)(() => keys[i].BackColor = highlight));
                         }
                         else
                         {
-                            keys[i].BackColor = back;
+                            keys[i].Invoke((MethodInvoker)(() => keys[i].BackColor = back));
                         }
                     }
                     // Polls roughly every 10 ms.

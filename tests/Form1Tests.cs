@@ -30,7 +30,10 @@ namespace KeyViewer.Tests
         static bool Becomes(Label box, Color colour)
         {
             for (int i = 0; i < 300 && box.BackColor != colour; i++)
+            {
+                Application.DoEvents();
                 Thread.Sleep(10);
+            }
             return box.BackColor == colour;
         }
 
@@ -57,6 +60,7 @@ namespace KeyViewer.Tests
         [Fact]
         public void HeldKeyLightsItsBoxUntilReleased()
         {
+            Control.CheckForIllegalCrossThreadCalls = true;
             using (Form1 f = Open("87 W 0 0 50 40", "65 A 60 0 50 40"))
             {
                 f.Show();
